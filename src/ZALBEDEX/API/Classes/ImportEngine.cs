@@ -6,23 +6,23 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using IXLENEXShared.API.Import.Enums;
-using IXLENEXShared.API.Import.Interfaces;
-using IXLENEXShared.API.Engine.Interfaces;
+using XECEEL2Shared.API.Import.Enums;
+using XECEEL2Shared.API.Import.Interfaces;
+using XECEEL2Shared.API.Engine.Interfaces;
 
-using IXLENEXShared.Interfaces.Importer;
-using IXLENEXShared.Support.Exceptions;
-using IXLENEXShared.Support.Language;
-using IXLENEXShared.Support.Log;
-using IXLENEXShared.Support.Paths;
+using XECEEL2Shared.Interfaces.Importer;
+using XECEEL2Shared.Support.Exceptions;
+using XECEEL2Shared.Support.Language;
+using XECEEL2Shared.Support.Log;
+using XECEEL2Shared.Support.Paths;
 
 using ZALBEDEX.Internal.Classes.Engine;
 using ZALBEDEX.Internal.Classes.Executor;
 using ZALBEDEX.Internal.Interfaces.Executor;
 using ZALBEDEX.Internal.Manuscript;
-using ZALBEDEXImporterShared.Classes.Importer;
-using ZALBEDEXImporterShared.Classes.Importer.Profiles;
-using ZALBEDEXImporterShared.Interfaces.Importer;
+using XECIEL2ImporterShared.Classes.Importer;
+using XECIEL2ImporterShared.Classes.Importer.Profiles;
+using XECIEL2ImporterShared.Interfaces.Importer;
 
 namespace ZALBEDEX.API.Classes
 {
@@ -55,7 +55,7 @@ namespace ZALBEDEX.API.Classes
             }
         }
 
-        [ImportMany(typeof(ZALBEDEXImporterShared.Interfaces.Importer.IImporter2))]
+        [ImportMany(typeof(XECIEL2ImporterShared.Interfaces.Importer.IImporter2))]
         internal IEnumerable<ExportFactory<IImporter2, IImporter2Meta>> Importers { get; set; }
 
         internal static ImportEngineApplicationLog ImportApplicationLog
@@ -132,11 +132,11 @@ namespace ZALBEDEX.API.Classes
         {
             try
             {
-                string dirImporters = IxlenexPaths.ImportEngineImportersFolder;
+                string dirImporters = Xeceel2Paths.ImportEngineImportersFolder;
                 if (!Directory.Exists(dirImporters))
                 {
                     //Importer directory is missing
-                    throw new IxlenexExceptions.DirectoryErrorException(IxlenexLanguage.EelErrorExceptionLoadImportersDirectoryMissing);
+                    throw new Xeceel2Exceptions.DirectoryErrorException(Xeceel2Language.EelErrorExceptionLoadImportersDirectoryMissing);
                 }
 
                 AggregateCatalog aggregateCatalog = new AggregateCatalog();
@@ -169,7 +169,7 @@ namespace ZALBEDEX.API.Classes
                     sbExpMsg.AppendLine();
                 }
 
-                ImportApplicationLog.Log(sbExpMsg.ToString(), IxlenexApplicationLog.SEVERITY.LOG_ERROR);
+                ImportApplicationLog.Log(sbExpMsg.ToString(), Xeceel2ApplicationLog.SEVERITY.LOG_ERROR);
 
                 throw;
             }
@@ -234,7 +234,7 @@ namespace ZALBEDEX.API.Classes
             catch (Exception e)
             {
                 //Error occurred during import
-                return ImportError.SetError(IEL_RETURN.IEL_CALLSTACK_ERROR, e, IxlenexLanguage.IelErrorPrefixMsgDuringImport, IxlenexApplicationLog.IelErrorPrefixMsgDuringImport);
+                return ImportError.SetError(IEL_RETURN.IEL_CALLSTACK_ERROR, e, Xeceel2Language.IelErrorPrefixMsgDuringImport, Xeceel2ApplicationLog.IelErrorPrefixMsgDuringImport);
             }
         }
 
@@ -294,7 +294,7 @@ namespace ZALBEDEX.API.Classes
             catch (Exception exp)
             {
                 //Error occurred while Initializing the importers
-                return ImportError.SetError(IEL_RETURN.IEL_CALLSTACK_ERROR, exp, IxlenexLanguage.EelErrorPrefixMsgDuringImporterInitializing, IxlenexApplicationLog.EelErrorPrefixMsgDuringImporterInitializing);
+                return ImportError.SetError(IEL_RETURN.IEL_CALLSTACK_ERROR, exp, Xeceel2Language.EelErrorPrefixMsgDuringImporterInitializing, Xeceel2ApplicationLog.EelErrorPrefixMsgDuringImporterInitializing);
             }
         }
 
@@ -347,7 +347,7 @@ namespace ZALBEDEX.API.Classes
             catch (Exception e)
             {
                 //Error occurred during cancellation of import
-                return ImportError.SetError(IEL_RETURN.IEL_CALLSTACK_ERROR, e, IxlenexLanguage.EelErrorPrefixMsgCancellationOfExport, IxlenexApplicationLog.EelErrorPrefixMsgCancellationOfExport);
+                return ImportError.SetError(IEL_RETURN.IEL_CALLSTACK_ERROR, e, Xeceel2Language.EelErrorPrefixMsgCancellationOfExport, Xeceel2ApplicationLog.EelErrorPrefixMsgCancellationOfExport);
             }
         }
 
@@ -385,7 +385,7 @@ namespace ZALBEDEX.API.Classes
             {
                 progressPercentage = 0;
                 currentWork = "";
-                ImportError.SetError(IEL_RETURN.IEL_PROCESS_NOT_STARTED, e, IxlenexLanguage.EelErrorPrefixMsgGettingExportProgress, IxlenexApplicationLog.EelErrorPrefixMsgGettingExportProgress);
+                ImportError.SetError(IEL_RETURN.IEL_PROCESS_NOT_STARTED, e, Xeceel2Language.EelErrorPrefixMsgGettingExportProgress, Xeceel2ApplicationLog.EelErrorPrefixMsgGettingExportProgress);
                 return IEL_STATUS.IELS_UNITIALIZED_ENGINE;
             }
         }
