@@ -166,10 +166,10 @@ namespace ZALBEDEX.Tests
 
         private IEL_STATUS WaitForImport(out int progress)
         {
-            IEL_STATUS[] endStates = { IEL_STATUS.IELS_INFO_SUCCESS, IEL_STATUS.IELS_INFO_COMPLETED, IEL_STATUS.IELS_INFO_FAILURE, IEL_STATUS.IELS_INFO_ABORTED, IEL_STATUS.IELS_INFO_CANCELLED };
             Stopwatch stopwatch = Stopwatch.StartNew();
             IEL_STATUS status;
-            while (!endStates.Contains(status = _engine.GetActionProgress(out progress, out _)) && stopwatch.Elapsed < TimeSpan.FromSeconds(30))
+            while ((status = _engine.GetActionProgress(out progress, out _)) is IEL_STATUS.ELIMPORTIEL2_WAITING or IEL_STATUS.ELIMPORTIEL2_RUNNING &&
+                   stopwatch.Elapsed < TimeSpan.FromSeconds(30))
                 Thread.Sleep(10);
 
             return status;
