@@ -139,13 +139,13 @@ namespace ZALBEDEX.Internal.Classes.Executor
                     _importLog.Error(new Xeceel2Exceptions.ExportException(string.Format(Xeceel2Language.IelErrorWhenCallingCloseOnImporter, (task.Importer.ImporterType)), "Importer.Close", ex));
                 }
 
+                Result = task.Importer.Result;
+
                 if (!e.Cancel)
                     _importBackgroundWorker.ReportProgress(100, new WorkStruct(_importLog.GetFinishedStatus(), ""));
                 else
                     _importBackgroundWorker.ReportProgress(Progress,
                         new WorkStruct(IEL_STATUS.ELIMPORTIEL2_ABORTED, ""));
-
-                Result = task.Importer.Result;
             }
             catch (Exception ex)
             {
