@@ -100,6 +100,11 @@ namespace ZALBEDEX.Tests
         public void ImportFailsOnAnEmptyManuscriptATaskWithNoDataAndAMissingHashset()
         {
             _engine.CreateManuscript(out IImportManuscript manuscript);
+            manuscript.AddExportTask(VIC, out IImportManuscriptTask task);
+            Assert.Equal(IEL_RETURN.IEL_OK, manuscript.RemoveExportTask(task.Id));
+            Assert.Equal(IEL_RETURN.IEL_EMPTY_MANUSCRIPT, _engine.ImportAction(manuscript));
+            manuscript.AddExportTask(VIC, out _);
+            Assert.Equal(IEL_RETURN.IEL_OK, manuscript.RemoveExportTask(VIC));
             Assert.Equal(IEL_RETURN.IEL_EMPTY_MANUSCRIPT, _engine.ImportAction(manuscript));
 
             Assert.Equal(IEL_RETURN.IEL_OK, Import(t => { }));
@@ -170,7 +175,7 @@ namespace ZALBEDEX.Tests
             IEL_STATUS status;
             while ((status = _engine.GetActionProgress(out progress, out _)) is IEL_STATUS.ELIMPORTIEL2_WAITING or IEL_STATUS.ELIMPORTIEL2_RUNNING &&
                    stopwatch.Elapsed < TimeSpan.FromSeconds(30))
-                Thread.Sleep(10);
+                Thread.Yield();
 
             return status;
         }
