@@ -55,7 +55,7 @@ namespace ZALBEDEX.API.Classes
             }
         }
 
-        [ImportMany(typeof(XECIEL2ImporterShared.Interfaces.Importer.IImporter2))]
+        [ImportMany(typeof(IImporter2))]
         internal IEnumerable<ExportFactory<IImporter2, IImporter2Meta>> Importers { get; set; }
 
         internal static ImportEngineApplicationLog ImportApplicationLog
@@ -146,9 +146,7 @@ namespace ZALBEDEX.API.Classes
 
                 foreach (IMPORT_TYPE importType in Enum.GetValues(typeof(IMPORT_TYPE))
                                                  .Cast<IMPORT_TYPE>()
-                                                 .Select(importType => new { importType, importer = Importers.FirstOrDefault(f => f.Metadata.Type == importType) })
-                                                 .Where(t => t.importer != null)
-                                                 .Select(e => e.importType))
+                                                 .Where(importType => Importers.Any(f => f.Metadata.Type == importType)))
                 {
                     _dictCurrImporters.Add(importType, null);
                 }
@@ -160,8 +158,7 @@ namespace ZALBEDEX.API.Classes
                 foreach (Exception exp in rtle.LoaderExceptions)
                 {
                     sbExpMsg.AppendLine(exp.Message);
-                    System.IO.FileNotFoundException fileNotFoundException = exp as System.IO.FileNotFoundException;
-                    if (fileNotFoundException != null && !string.IsNullOrEmpty(fileNotFoundException.FusionLog))
+                    if (exp is FileNotFoundException fileNotFoundException && !string.IsNullOrEmpty(fileNotFoundException.FusionLog))
                     {
                         sbExpMsg.AppendLine("Fusion Log:");
                         sbExpMsg.AppendLine(fileNotFoundException.FusionLog);
@@ -183,17 +180,17 @@ namespace ZALBEDEX.API.Classes
         #region Private Methods
         private bool IsImportRunning()
         {
-            return (_importExecutor == null ||
+            return !(_importExecutor == null ||
                     _importExecutor.Status == IEL_STATUS.IELS_INFO_COMPLETED ||
                     _importExecutor.Status == IEL_STATUS.IELS_INFO_ABORTED ||
                     _importExecutor.Status == IEL_STATUS.IELS_INFO_FAILURE ||
                     _importExecutor.Status == IEL_STATUS.IELS_INFO_SUCCESS ||
-                    _importExecutor.Status == IEL_STATUS.IELS_INFO_CANCELLED) ? false : true;
+                    _importExecutor.Status == IEL_STATUS.IELS_INFO_CANCELLED);
         }
 
         private bool IsImportActionPresent()
         {
-            return (_importExecutor != null) ? true : false;
+            return _importExecutor != null;
         }
 
         private IEL_RETURN DoImportAction(IImportManuscript iImportManuscript)
@@ -255,7 +252,7 @@ namespace ZALBEDEX.API.Classes
                 if (importer == null)
                     return null;
 
-                _dictCurrImporters[importType] = (IImporter2)importer.CreateExport().Value;
+                _dictCurrImporters[importType] = importer.CreateExport().Value;
                 _dictCurrImporters[importType]?.Init(null, true);
                 return _dictCurrImporters[importType];
             }
@@ -404,7 +401,7 @@ namespace ZALBEDEX.API.Classes
                 return;
             }
 
-            errorCode = 0;
+            errorCode = IEL_RETURN.IEL_OK;
             errorMessage = "";
         }
 

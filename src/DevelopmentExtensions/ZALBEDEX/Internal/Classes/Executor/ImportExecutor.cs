@@ -117,7 +117,7 @@ namespace ZALBEDEX.Internal.Classes.Executor
                     catch (Exception ex)
                     {
                         _importLog.Error(new Xeceel2Exceptions.ExportException(
-                            string.Format(Xeceel2Language.IelErrorWhenCallingAbortOnImporter, (task.Importer.ImporterType)),
+                            string.Format(Xeceel2Language.IelErrorWhenCallingAbortOnImporter, task.Importer.ImporterType),
                             "Importer.Abort", ex));
                     }
 
@@ -136,7 +136,7 @@ namespace ZALBEDEX.Internal.Classes.Executor
                 }
                 catch (Exception ex)
                 {
-                    _importLog.Error(new Xeceel2Exceptions.ExportException(string.Format(Xeceel2Language.IelErrorWhenCallingCloseOnImporter, (task.Importer.ImporterType)), "Importer.Close", ex));
+                    _importLog.Error(new Xeceel2Exceptions.ExportException(string.Format(Xeceel2Language.IelErrorWhenCallingCloseOnImporter, task.Importer.ImporterType), "Importer.Close", ex));
                 }
 
                 Result = task.Importer.Result;
