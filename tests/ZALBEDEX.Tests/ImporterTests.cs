@@ -16,7 +16,8 @@ using ZALBEDEX.API.Classes;
 namespace ZALBEDEX.Tests
 {
     /// <summary>
-    /// Jobs 3 to 10 through the engine, with the Project VIC importer that it finds in its importers folder.
+    /// The database, import, match and cancel calls through the engine, with the Project VIC importer that it finds in
+    /// its importers folder.
     /// </summary>
     [Collection("Engine")]
     public class ImporterTests : IDisposable

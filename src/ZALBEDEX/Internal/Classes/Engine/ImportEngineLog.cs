@@ -33,14 +33,14 @@ namespace ZALBEDEX.Internal.Classes.Engine
             }
         }
 
-        internal void Start(string exportName)
+        internal void Start(string importName)
         {
             Log.Clear();
             _startTime = DateTime.Now;
-            Log.Add(LOG_TYPE.Start, string.Format(Xeceel2Language.IelLogStart, exportName, _startTime));
+            Log.Add(LOG_TYPE.Start, string.Format(Xeceel2Language.IelLogStart, importName, _startTime));
         }
 
-        internal void End(string exportName, bool cancelled)
+        internal void End(string importName, bool cancelled)
         {
             try
             {
@@ -52,8 +52,8 @@ namespace ZALBEDEX.Internal.Classes.Engine
                 }
 
                 Log.Add(LOG_TYPE.End, cancelled ?
-                    string.Format(Xeceel2Language.IelLogCancelled, exportName, endTime, duration == TimeSpan.MinValue ? "--" : duration.ToString("hh\\:mm\\:ss")) :
-                    string.Format(Xeceel2Language.IelLogEnd, exportName, endTime, duration == TimeSpan.MinValue ? "--" : duration.ToString("hh\\:mm\\:ss")));
+                    string.Format(Xeceel2Language.IelLogCancelled, importName, endTime, duration == TimeSpan.MinValue ? "--" : duration.ToString("hh\\:mm\\:ss")) :
+                    string.Format(Xeceel2Language.IelLogEnd, importName, endTime, duration == TimeSpan.MinValue ? "--" : duration.ToString("hh\\:mm\\:ss")));
             }
             catch (Exception)
             {

@@ -18,10 +18,10 @@ namespace ZALBEDEX.Internal.Classes.Executor
         private readonly IImportManuscriptTaskData _importManuscriptTaskData;
         private List<Xeceel2MetaNode> _listMetaNodes;
 
-        internal ImportExecutorData(IImportManuscriptTaskData importManuscriptTaskData, ImportEngineCore exportCore)
+        internal ImportExecutorData(IImportManuscriptTaskData importManuscriptTaskData, ImportEngineCore importEngineCore)
         {
             _importManuscriptTaskData = importManuscriptTaskData;
-            _xeceel2Core = exportCore.Xeceel2Core;
+            _xeceel2Core = importEngineCore.Xeceel2Core;
 
             _listMetaNodes = GetNodes(importManuscriptTaskData?.ListEngineMetaNodes);
         }
